@@ -556,7 +556,7 @@ namespace RackLog.ViewModels
                 // RackLog_Abnahme_Protokoll_Serie_4711.pdf, so exporting again overwrites the same
                 // name.
                 var pdfName = $"RackLog_Abnahme_Protokoll_{QualityCheck.ReportType}_{QualityCheck.SltContainerNumber}";
-                var pdfBytes = PdfHelper.GeneratePdf(lastSelectedDate: null, currentData: null, currentUser: App.CurrentUser, pdfName: pdfName, qualityCheck: QualityCheck);
+                var pdfBytes = PdfHelper.GeneratePdf(steel: null, protocol: null, user: App.CurrentUser, pdfName: pdfName, qualityCheck: QualityCheck);
 
                 if (pdfBytes != null && pdfBytes.Length > 0)
                 {
@@ -588,7 +588,7 @@ namespace RackLog.ViewModels
                 IsBusy = true;
 
                 var pdfName = $"RackLog_Abnahme_Protokoll_{QualityCheck.ReportType}_{QualityCheck.SltContainerNumber}";
-                var pdfBytes = PdfHelper.GeneratePdf(lastSelectedDate: null, currentData: null, currentUser: App.CurrentUser, pdfName: pdfName, qualityCheck: QualityCheck);
+                var pdfBytes = PdfHelper.GeneratePdf(steel: null, protocol: null, user: App.CurrentUser, pdfName: pdfName, qualityCheck: QualityCheck);
 
                 IsBusy = false;
 

@@ -78,6 +78,19 @@ namespace RackLog.Utility.Helpers
 
         #region Private Methods
         /// <summary>
+        /// Draws wrapped text with the formatter; only the top-left format is used, so it maps to
+        /// left and top alignment.
+        /// </summary>
+        private static void DrawString(this XTextFormatter tf, string text, XFont font, XBrush brush, XRect layoutRectangle, XStringFormat format)
+        {
+            tf.DrawString(text, font, brush, layoutRectangle, new TextFormatAlignment
+            {
+                Horizontal = XParagraphAlignment.Left,
+                Vertical = PdfSharpCore.Drawing.Layout.enums.XVerticalAlignment.Top
+            });
+        }
+
+        /// <summary>
         /// Adds the page numbers to document.
         /// </summary>
         /// <param name="document">Document.</param>

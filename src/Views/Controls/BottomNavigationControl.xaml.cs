@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace RackLog.Views.Controls {
     
     
-    [XamlFilePath("Views/Controls/BottomNavigationControl.xaml")]
     public partial class BottomNavigationControl : Grid {
         /// <summary>
         /// All tab state and commands come from the inherited BindingContext.

@@ -34,7 +34,7 @@ namespace RackLog.Views.Pages
             dt = DateTime.Now;
             BackgroundColor = App.BackgroundColor;
 
-            NavigationPage.SetHasNavigationBar (this, false);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar (this, false);
             On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(true);
             if (Xamarin.Forms.Application.Current !=null)
             {

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RackLog.Views.Pages
 {
-    [XamlFilePath("Views/Pages/SearchPage.xaml")]
     public partial class SearchPage : BaseContentPage
     {
         public SearchPage()

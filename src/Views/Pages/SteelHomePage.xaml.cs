@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RackLog.Views.Pages
 {
-    [XamlFilePath("Views/Pages/SteelHomePage.xaml")]
     public partial class SteelHomePage : BaseContentPage
     {
         public SteelHomePage()
