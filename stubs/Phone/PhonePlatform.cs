@@ -44,6 +44,19 @@ namespace RackLog.Phone
         {
             ThreadId = Environment.CurrentManagedThreadId;
             SetSynchronizationContext(this);
+            _idleWorkers = BusyWorkers();
+        }
+
+        /// <summary>
+        /// Pool threads that are busy while the app does nothing (those of the host process).
+        /// </summary>
+        int _idleWorkers;
+
+        static int BusyWorkers()
+        {
+            ThreadPool.GetMaxThreads(out var maxWorkers, out _);
+            ThreadPool.GetAvailableThreads(out var availableWorkers, out _);
+            return maxWorkers - availableWorkers;
         }
 
         /// <summary>
@@ -52,10 +65,9 @@ namespace RackLog.Phone
         /// </summary>
         public void RunUntilIdle(Func<bool> waitingForUser)
         {
-            var deadline = DateTime.UtcNow.AddSeconds(20);
+            var deadline = DateTime.UtcNow.AddSeconds(10);
             int quietRounds = 0;
-            ThreadPool.GetMaxThreads(out var maxWorkers, out _);
-            while (quietRounds < 3 && DateTime.UtcNow < deadline)
+            while (quietRounds < 4 && DateTime.UtcNow < deadline)
             {
                 if (_queue.TryDequeue(out var item))
                 {
@@ -64,9 +76,7 @@ namespace RackLog.Phone
                     continue;
                 }
 
-                ThreadPool.GetAvailableThreads(out var availableWorkers, out _);
-                var busyWorkers = maxWorkers - availableWorkers - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
-                if (waitingForUser() || (ThreadPool.PendingWorkItemCount == 0 && busyWorkers <= 0))
+                if (waitingForUser() || (ThreadPool.PendingWorkItemCount == 0 && BusyWorkers() <= _idleWorkers))
                     quietRounds++;
                 else
                     quietRounds = 0;
@@ -220,7 +230,8 @@ namespace RackLog.Phone
                 return;
             _initialized = true;
 
-            Directory.CreateDirectory(Path.GetDirectoryName(Config.DatabasePath));
+            // A phone always has the app-data folder; a fresh home folder may not.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify));
             Device.PlatformServices = new PhonePlatformServices(MainLoop);
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();

@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using RackLog.Models;
+using RackLog.Phone;
+using SQLite;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RackLog.Tests
+{
+    /// <summary>
+    /// Each test starts the app on the stand-in phone with an empty database and works it as a
+    /// user would, by the texts on the screen.
+    /// </summary>
+    public abstract class AppTest : IDisposable
+    {
+        static readonly string DataFolder = Path.Combine(Path.GetTempPath(), "racklog-tests-" + Guid.NewGuid().ToString("N"));
+
+        protected readonly StringWriter Console = new StringWriter();
+        readonly TextWriter _originalConsole = System.Console.Out;
+        protected Phone.Phone Phone;
+
+        static AppTest()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+        }
+
+        protected AppTest()
+        {
+            System.Console.SetOut(Console);
+            Environment.SetEnvironmentVariable("RACKLOG_PHOTO", null);
+        }
+
+        public void Dispose()
+        {
+            System.Console.SetOut(_originalConsole);
+        }
+
+        /// <summary>
+        /// Starts the app on an empty database, or on the given user.
+        /// </summary>
+        protected void Start(bool qualityCheckEdition = false)
+        {
+            PhonePlatform.Init();
+            // An empty database whose new rows count from 1 again, so the first user saved is
+            // user 1, as on a new phone.
+            using (var connection = new SQLiteConnection(Config.DatabasePath))
+            {
+                connection.CreateTable<User>();
+                connection.CreateTable<SteelDetail>();
+                connection.CreateTable<QualityCheck>();
+                foreach (var table in new[] { "User", "SteelDetail", "QualityCheck", "sqlite_sequence" })
+                    connection.Execute($"DELETE FROM {table}");
+            }
+            Phone = RackLog.Phone.Phone.Start(qualityCheckEdition);
+        }
+
+        /// <summary>
+        /// Runs a database call off the main thread, as the app's own background work does.
+        /// </summary>
+        protected static T Stored<T>(Func<Task<T>> query) => Task.Run(query).Result;
+
+        /// <summary>
+        /// Starts the app behind the licence check, as a user with a valid licence would be.
+        /// </summary>
+        protected void StartLicensed(bool qualityCheckEdition = false)
+        {
+            Start(qualityCheckEdition);
+            App.IsLicenseAvailable = true;
+            App.CurrentUser = new User { Name = "Erika Muster", Phone = "0170 1234567" };
+        }
+
+        protected string Screen => Phone.Render();
+
+        protected ScreenItem Item(string text, int index = 0)
+        {
+            var items = Phone.Items.Where(i => i.Text.Contains(text)).ToList();
+            Assert.True(items.Count > index, $"No \"{text}\" on the screen:\n{Screen}");
+            return items[index];
+        }
+
+        protected void Tap(string text, int index = 0) => Phone.Execute($"tap {Item(text, index).Number}");
+
+        protected void Type(string text, string value, int index = 0) => Phone.Execute($"type {Item(text, index).Number} {value}");
+
+        protected void Pick(string text, string value) => Phone.Execute($"pick {Item(text).Number} {value}");
+
+        protected void Answer(string button)
+        {
+            Assert.True(Phone.Alert != null, $"No alert on the screen:\n{Screen}");
+            Phone.Execute(button);
+        }
+
+        protected void ExpectAlert(string message)
+        {
+            Assert.True(Phone.Alert != null, $"No alert \"{message}\":\n{Screen}");
+            Assert.Equal(message, Phone.Alert.Message);
+        }
+
+        protected T TopContext<T>() => Assert.IsType<T>(Phone.TopPage.BindingContext);
+
+        /// <summary>
+        /// Makes the camera and gallery hand over a small picture.
+        /// </summary>
+        protected static void ChoosePhoto()
+        {
+            var path = Path.Combine(DataFolder, "photo.png");
+            if (!File.Exists(path))
+            {
+                Directory.CreateDirectory(DataFolder);
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "pdfcross.png"), path);
+            }
+            Environment.SetEnvironmentVariable("RACKLOG_PHOTO", path);
+        }
+    }
+}
