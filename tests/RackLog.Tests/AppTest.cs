@@ -42,7 +42,7 @@ namespace RackLog.Tests
         /// <summary>
         /// Starts the app on an empty database, or on the given user.
         /// </summary>
-        protected void Start(bool qualityCheckEdition = false)
+        protected void Start(bool qualityCheckEdition = false, User storedUser = null)
         {
             PhonePlatform.Init();
             // An empty database whose new rows count from 1 again, so the first user saved is
@@ -55,6 +55,8 @@ namespace RackLog.Tests
                 foreach (var table in new[] { "User", "SteelDetail", "QualityCheck", "sqlite_sequence" })
                     connection.Execute($"DELETE FROM {table}");
             }
+            if (storedUser != null)
+                Stored(() => App.Database.SaveUserAsync(storedUser));
             Phone = RackLog.Phone.Phone.Start(qualityCheckEdition);
         }
 
