@@ -189,7 +189,7 @@ namespace RackLog.Phone
                     var placeholder = (input as Entry)?.Placeholder ?? (input as SearchBar)?.Placeholder ?? (input as Editor)?.Placeholder;
                     if (input.IsEnabled)
                         Add("type", $"{placeholder} = {input.Text}", input);
-                    else
+                    else if (!string.IsNullOrEmpty(placeholder + input.Text))
                         Lines.Add($"{placeholder}: {input.Text}");
                     return;
                 case Picker picker:

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using RackLog.Models;
 using RackLog.Phone;
 using SQLite;
+using Xamarin.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -87,6 +88,12 @@ namespace RackLog.Tests
         protected void Tap(string text, int index = 0) => Phone.Execute($"tap {Item(text, index).Number}");
 
         protected void Type(string text, string value, int index = 0) => Phone.Execute($"type {Item(text, index).Number} {value}");
+
+        protected void TypeInto(Element element, string value) =>
+            Phone.Execute($"type {Phone.Items.First(i => i.Element == element).Number} {value}");
+
+        protected void TapOn(Element element) =>
+            Phone.Execute($"tap {Phone.Items.First(i => i.Element == element).Number}");
 
         protected void Pick(string text, string value) => Phone.Execute($"pick {Item(text).Number} {value}");
 
