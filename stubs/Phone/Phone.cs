@@ -216,23 +216,26 @@ namespace RackLog.Phone
         }
 
         /// <summary>
-        /// What a tappable shows: its texts, else its icon and the texts beside it; a "*" marks a
-        /// shown active icon (the chosen tab).
+        /// What a tappable shows: its texts, else its icon and the texts beside it. Where some of
+        /// its icons are hidden, the shown ones tell its state (a ticked box, the chosen tab).
         /// </summary>
         string Describe(View view)
         {
             var labels = Visible(view).OfType<Label>().Where(l => !string.IsNullOrWhiteSpace(l.Text)).ToList();
             _consumed.UnionWith(labels);
             var icons = Visible(view).OfType<CachedImage>().Select(i => IconName(i.Source)).ToList();
-            var active = icons.Any(i => i.EndsWith("_active")) ? "* " : "";
+            var state = All(view).OfType<CachedImage>().Count() > icons.Count ? $" [{string.Join(" ", icons)}]" : "";
             if (labels.Any())
-                return active + string.Join(" ", labels.Select(l => l.Text));
+                return string.Join(" ", labels.Select(l => l.Text)) + state;
 
             var beside = view.Parent is Layout parent
                 ? Visible(parent).OfType<Label>().Where(l => !string.IsNullOrWhiteSpace(l.Text)).Select(l => l.Text).ToList()
                 : new List<string>();
             return string.Join(" ", icons) + (beside.Any() ? $" ({string.Join(" ", beside)})" : "");
         }
+
+        static IEnumerable<Element> All(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
 
         static IEnumerable<Element> Visible(Element element)
         {

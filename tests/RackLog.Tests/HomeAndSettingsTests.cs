@@ -20,11 +20,11 @@ namespace RackLog.Tests
             Tap("Settings");
             Assert.IsType<SettingsPage>(Assert.Single(App.Navigation.Navigation.NavigationStack));
             Assert.True(TopContext<SettingsViewModel>().IsSettingsSelected);
-            Assert.Equal("* Settings", Item("Settings").Text);
+            Assert.Equal("Settings [settings_active]", Item("Settings").Text);
 
             Tap("Home");
             Assert.IsType<HomePage>(Assert.Single(App.Navigation.Navigation.NavigationStack));
-            Assert.Equal("* Home", Item("Home").Text);
+            Assert.Equal("Home [home_active]", Item("Home").Text);
         }
 
         [Theory]
