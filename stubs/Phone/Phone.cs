@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
 using FFImageLoading.Forms;
 using RackLog.Views.Controls;
 using Xamarin.Forms;
@@ -247,6 +249,22 @@ namespace RackLog.Phone
                     yield return descendant;
         }
 
+        /// <summary>
+        /// The title an SVG icon carries; a photo has none.
+        /// </summary>
+        static string TitleOf(StreamImageSource source)
+        {
+            var stream = source.Stream(CancellationToken.None).Result;
+            if (stream == null || !stream.CanSeek)
+                return null;
+            var start = stream.Position;
+            var buffer = new byte[512];
+            var head = Encoding.UTF8.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length));
+            stream.Position = start;
+            var match = Regex.Match(head, "<title>(.*?)</title>");
+            return match.Success ? match.Groups[1].Value : null;
+        }
+
         static string IconName(ImageSource source)
         {
             switch (source)
@@ -256,8 +274,8 @@ namespace RackLog.Phone
                     return parts.Length > 1 ? parts[parts.Length - 2] : uri.Uri.OriginalString;
                 case FileImageSource file:
                     return file.File;
-                case StreamImageSource _:
-                    return "picture";
+                case StreamImageSource stream:
+                    return TitleOf(stream) ?? "picture";
                 default:
                     return "icon";
             }

@@ -89,6 +89,12 @@ namespace RackLog.Tests
 
         protected void Type(string text, string value, int index = 0) => Phone.Execute($"type {Item(text, index).Number} {value}");
 
+        /// <summary>
+        /// Types into the index-th entry or editor that has no placeholder.
+        /// </summary>
+        protected void TypeUnlabelled(int index, string value) =>
+            Phone.Execute($"type {Phone.Items.Where(i => i.Kind == "type" && i.Text.StartsWith(" = ")).ElementAt(index).Number} {value}");
+
         protected void TypeInto(Element element, string value) =>
             Phone.Execute($"type {Phone.Items.First(i => i.Element == element).Number} {value}");
 
