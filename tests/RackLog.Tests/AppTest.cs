@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 using System.Threading.Tasks;
 using RackLog.Models;
 using RackLog.Phone;
@@ -74,6 +76,40 @@ namespace RackLog.Tests
             Start(qualityCheckEdition);
             App.IsLicenseAvailable = true;
             App.CurrentUser = new User { Name = "Erika Muster", Phone = "0170 1234567" };
+        }
+
+        /// <summary>
+        /// Opens the detail page of a stored container "Rahmen 12" with the given protocols.
+        /// </summary>
+        protected void OpenContainer(params SteelProtocol[] protocols) => OpenContainer(null, protocols);
+
+        protected void OpenContainer(string picture, params SteelProtocol[] protocols)
+        {
+            StartLicensed();
+            Stored(() => App.Database.SaveSteelAsync(new SteelDetail
+            {
+                Company = "Stahlbau Nord", ContainerNumber = "12", ComponentName = "Rahmen",
+                AdditionalInputsJson = "[]", AdditionalTelephonesJson = "[]",
+                IsCaptured = picture != null, ImageBase64String = picture,
+                SteelProtocolsJson = JsonConvert.SerializeObject(protocols)
+            }));
+            Tap("Stahl");
+            Tap("Rahmen 12");
+        }
+
+        protected static List<SteelProtocol> StoredProtocols() =>
+            JsonConvert.DeserializeObject<List<SteelProtocol>>(Stored(() => App.Database.GetSteelsAsync()).Single().SteelProtocolsJson) ?? new List<SteelProtocol>();
+
+        /// <summary>
+        /// A new protocol with status Prototype and place Kiel, on page 2.
+        /// </summary>
+        protected void OpenNewProtocolPageTwo()
+        {
+            OpenContainer();
+            Tap("Neues Protokoll erstellen");
+            Type("Ort *", "Kiel");
+            Type("Behälterlieferant", "Stahlbau Nord");
+            Tap("WEITER");
         }
 
         protected string Screen => Phone.Render();

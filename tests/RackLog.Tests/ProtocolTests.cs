@@ -12,37 +12,6 @@ namespace RackLog.Tests
 {
     public class ProtocolTests : AppTest
     {
-        /// <summary>
-        /// Opens the detail page of a stored container "Rahmen 12" with the given protocols.
-        /// </summary>
-        protected void OpenContainer(params SteelProtocol[] protocols)
-        {
-            StartLicensed();
-            Stored(() => App.Database.SaveSteelAsync(new SteelDetail
-            {
-                Company = "Stahlbau Nord", ContainerNumber = "12", ComponentName = "Rahmen",
-                AdditionalInputsJson = "[]", AdditionalTelephonesJson = "[]",
-                SteelProtocolsJson = JsonConvert.SerializeObject(protocols)
-            }));
-            Tap("Stahl");
-            Tap("Rahmen 12");
-        }
-
-        protected static List<SteelProtocol> StoredProtocols() =>
-            JsonConvert.DeserializeObject<List<SteelProtocol>>(Stored(() => App.Database.GetSteelsAsync()).Single().SteelProtocolsJson) ?? new List<SteelProtocol>();
-
-        /// <summary>
-        /// A new protocol with status Prototype and place Kiel, on page 2.
-        /// </summary>
-        protected void OpenNewProtocolPageTwo()
-        {
-            OpenContainer();
-            Tap("Neues Protokoll erstellen");
-            Type("Ort *", "Kiel");
-            Type("Behälterlieferant", "Stahlbau Nord");
-            Tap("WEITER");
-        }
-
         static string PhotoBase64 => Convert.ToBase64String(File.ReadAllBytes(Environment.GetEnvironmentVariable("RACKLOG_PHOTO")));
 
         [Fact]
