@@ -191,6 +191,13 @@ namespace RackLog.ViewModels
                 {
                     QualityCheck.A2PartNumberList = JsonConvert.DeserializeObject<ObservableCollection<AdditionalInput>>(QualityCheck.A2PartNumberListJson);
                 }
+
+                // The stored answers are shown again, so going back saves them unchanged.
+                IsDefectFoundNo = QualityCheck.DefectFound == Response.No.ToString();
+                IsDefectFoundYes = QualityCheck.DefectFound == Response.Yes.ToString();
+                IsSampleAcceptedNo = QualityCheck.SampleAccepted == Response.No.ToString();
+                IsSampleAcceptedYes = QualityCheck.SampleAccepted == Response.Yes.ToString();
+                IsSampleAcceptedRestriction = QualityCheck.SampleAccepted == Response.WithRestrictions.ToString();
             }
             else
             {
