@@ -35,8 +35,7 @@ namespace RackLog.Utility.Behaviours
         {
             base.OnAttachedTo(bindable);
 
-            _eventInfo = bindable.GetType().GetRuntimeEvent(EventName)
-                ?? throw new ArgumentException($"{bindable.GetType().Name} has no event {EventName}");
+            _eventInfo = bindable.GetType().GetRuntimeEvent(EventName);
             _handler = GetType().GetTypeInfo().GetDeclaredMethod(nameof(OnEvent))
                 .CreateDelegate(_eventInfo.EventHandlerType, this);
             _eventInfo.AddEventHandler(bindable, _handler);
@@ -44,7 +43,7 @@ namespace RackLog.Utility.Behaviours
 
         protected override void OnDetachingFrom(View bindable)
         {
-            _eventInfo?.RemoveEventHandler(bindable, _handler);
+            _eventInfo.RemoveEventHandler(bindable, _handler);
             base.OnDetachingFrom(bindable);
         }
 

@@ -10,16 +10,11 @@ namespace RackLog.Utility.Converters
     /// </summary>
     public class ImageSourceToSvgImageSource : IValueConverter
     {
-        const string ResourcePrefix = "resource://";
-
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (!(value is string icon) || string.IsNullOrEmpty(icon))
-                return null;
-
-            return icon.StartsWith(ResourcePrefix)
-                ? ImageSource.FromResource(icon.Substring(ResourcePrefix.Length), typeof(App).Assembly)
-                : ImageSource.FromFile(icon);
+            return value is string icon
+                ? ImageSource.FromResource(icon.Replace("resource://", ""), typeof(App).Assembly)
+                : null;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
