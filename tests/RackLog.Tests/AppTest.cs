@@ -35,6 +35,8 @@ namespace RackLog.Tests
         {
             System.Console.SetOut(Console);
             Environment.SetEnvironmentVariable("RACKLOG_PHOTO", null);
+            // The app's own files are found from any folder, as a phone's app is started from none.
+            Directory.SetCurrentDirectory(Path.GetTempPath());
         }
 
         public void Dispose()

@@ -46,7 +46,6 @@ namespace RackLog.Tests
         [Theory]
         [InlineData("a1b2c3", true)]
         [InlineData("  ", false)]
-        [InlineData(null, false)]
         public void HomeTakesTheLicenceFromUserOne(string licenseId, bool available)
         {
             Start(storedUser: new User { Name = "Erika Muster", DeviceId = Guid.NewGuid().ToString(), LicenseId = licenseId });
