@@ -85,48 +85,44 @@ namespace RackLog.Phone
                 var alert = Alert;
                 Alert = null;
                 alert.SetResult(alert.Accept != null && (line == "1" || string.Equals(line, alert.Accept, StringComparison.OrdinalIgnoreCase)));
-                Settle();
-                return;
             }
-
-            var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-            if (parts.Length == 1 && parts[0] == "back")
-            {
+            else if (line == "back")
                 App.Navigation.SendBackButtonPressed();
-                Settle();
-                return;
-            }
-            if (parts.Length < 2 || !int.TryParse(parts[1], out var number) || Items.All(i => i.Number != number))
-                throw new ArgumentException($"Not understood: {line}");
+            else
+                Act(line);
+            Settle();
+        }
 
-            var element = Items.First(i => i.Number == number).Element;
+        void Act(string line)
+        {
+            var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            var item = parts.Length > 1 && int.TryParse(parts[1], out var number) ? Items.FirstOrDefault(i => i.Number == number) : null;
             var value = parts.Length > 2 ? parts[2] : "";
             switch (parts[0])
             {
-                case "tap" when element is Button button:
+                case "tap" when item?.Element is Button button:
                     button.SendClicked();
                     break;
-                case "tap" when element is View view:
+                case "tap" when item?.Element is View view:
                     foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
                         tap.SendTapped(view);
                     break;
-                case "type" when element is InputView input:
+                case "type" when item?.Element is InputView input:
                     input.Text = value;
                     break;
-                case "pick" when element is Picker picker:
+                case "pick" when item?.Element is Picker picker:
                     var items = picker.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
                     picker.SelectedIndex = items.FindIndex(i => i?.ToString() == value);
                     break;
-                case "toggle" when element is Switch toggle:
+                case "toggle" when item?.Element is Switch toggle:
                     toggle.IsToggled = !toggle.IsToggled;
                     break;
-                case "date" when element is DatePicker datePicker:
+                case "date" when item?.Element is DatePicker datePicker:
                     datePicker.Date = DateTime.ParseExact(value, "dd.MM.yyyy", CultureInfo.InvariantCulture);
                     break;
                 default:
                     throw new ArgumentException($"Not understood: {line}");
             }
-            Settle();
         }
 
         /// <summary>
