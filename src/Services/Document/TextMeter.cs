@@ -1,6 +1,5 @@
 using System;
 using PdfSharpCore.Drawing;
-using PdfSharpCore.Pdf;
 using RackLog.Services.Document;
 using Xamarin.Forms;
 
@@ -17,8 +16,7 @@ namespace RackLog.Services.Document
             if (string.IsNullOrEmpty(text))
                 return 0;
 
-            using (var document = new PdfDocument())
-            using (var gfx = XGraphics.FromPdfPage(document.AddPage()))
+            using (var gfx = XGraphics.CreateMeasureContext(new XSize(595, 842), XGraphicsUnit.Point, XPageDirection.Downwards))
             {
                 return gfx.MeasureString(text, new XFont("Times New Roman", 12, XFontStyle.Regular)).Width;
             }
