@@ -21,7 +21,12 @@ namespace RackLog
         {
 
             var data = await App.Database.GetSteelsAsync();
-            // Index 0 and 1 must exist; fewer than two stored rows throws before any PDF is built.
+            // The first two stored rows give the two photos, so fewer rows end here with an error.
+            if (data.Count < 2)
+            {
+                await DisplayAlert("Error", "Two stored steel containers are needed", "Ok");
+                return;
+            }
             byte[] bytes = Convert.FromBase64String(data[0].ImageBase64String);
             // The factory makes a fresh stream over the same bytes each time the image source
             // asks.

@@ -24,7 +24,11 @@ namespace RackLog.Models
         public string Heading
         {
             get { return _heading; }
-            set => SetProperty(ref _heading, value);
+            set
+            {
+                SetProperty(ref _heading, value);
+                DisplayHeading = $"{ Prefix }. { Heading }";
+            }
         }
 
         /// <summary>
@@ -90,9 +94,8 @@ namespace RackLog.Models
             set
             {
                 SetProperty(ref _prefix, value);
-                // DisplayHeading is rebuilt only when Prefix is set. A later change to Heading
-                // leaves it stale. For example, prefix "2" with heading "Rahmen" gives "2.
-                // Rahmen".
+                // DisplayHeading is rebuilt when Prefix or Heading is set. For example, prefix "2"
+                // with heading "Rahmen" gives "2. Rahmen".
                 DisplayHeading = $"{ Prefix }. { Heading }";
             }
         }

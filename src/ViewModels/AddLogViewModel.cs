@@ -93,6 +93,7 @@ namespace RackLog.ViewModels
 					// protocol again, and picking free input keeps the stored responsible name.
 					_isEditSteelLog = true;
 					SteelLog = (SteelLog)mappedParameter["log"];
+					TargetDate = DateTime.ParseExact(SteelLog.TargetDate, App.DateFormat, null);
                 }
 
 				_isEditMode = (bool)mappedParameter["isEdit"];
@@ -102,10 +103,11 @@ namespace RackLog.ViewModels
 					SelectedComment = (Comment)mappedParameter["comment"];
                 }
 
-				// Copies the protocol title onto the log and writes the default target date
-				// (today), so both are set even if the user never touches them.
+				// Copies the protocol title onto the log and writes the target date (today for a
+				// new log, the stored one for an edited log), so both are set even if the user
+				// never touches them.
 				SteelLog.Title = _selectedProtocol.Title;
-				// Writes the default target date onto the log.
+				// Writes the target date onto the log.
 				OnDateSelected();
 				LoadImage();
             }
@@ -118,8 +120,7 @@ namespace RackLog.ViewModels
 				// The comment stores its photo as Base64. The bytes are decoded back into a stream
 				// for display.
 				var imageBytes = Convert.FromBase64String(SelectedComment.ImageBase64String);
-				MemoryStream imageStream = new MemoryStream(imageBytes);
-				LogImageSource = ImageSource.FromStream(() => imageStream);
+				LogImageSource = ImageSource.FromStream(() => new MemoryStream(imageBytes));
 			}
         }
 
@@ -170,21 +171,19 @@ namespace RackLog.ViewModels
 				}
 				IsBusy = false;
 
-				// A cancelled capture returns null and clears any earlier image flag and data. The
-				// previous preview, however, stays on screen.
-				SelectedComment.IsCaptured = imageData != null;
-				SelectedComment.ImageBase64String = null;
-
+				// A cancelled capture returns null and keeps any earlier image, as its preview does.
                 if (imageData != null)
 				{
+					SelectedComment.IsCaptured = true;
 					SelectedComment.ImageBase64String = Convert.ToBase64String(imageData);
-					MemoryStream imageStream = new MemoryStream(imageData);
-					LogImageSource = ImageSource.FromStream(() => imageStream);
+					LogImageSource = ImageSource.FromStream(() => new MemoryStream(imageData));
 				}
 			}
 			catch(Exception ex)
             {
 				System.Console.WriteLine(ex.Message);
+				IsBusy = false;
+				await DisplayAlert("Error", ex.Message, "Ok");
             }
 			
 		}

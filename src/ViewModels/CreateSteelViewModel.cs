@@ -79,13 +79,13 @@ namespace RackLog.ViewModels
 
 				// On a new record these JSON strings may be null or empty. In that case the empty
 				// lists created at construction stay in use.
-				var additionalInputs = JsonConvert.DeserializeObject<List<AdditionalInput>>(Detail.AdditionalInputsJson);
+				var additionalInputs = JsonConvert.DeserializeObject<List<AdditionalInput>>(Detail.AdditionalInputsJson ?? "");
                 if (additionalInputs != null)
                 {
 					InputList = new ObservableCollection<AdditionalInput>(additionalInputs);
 				}
 
-				var additionalPhones = JsonConvert.DeserializeObject<List<AdditionalPhone>>(Detail.AdditionalTelephonesJson);
+				var additionalPhones = JsonConvert.DeserializeObject<List<AdditionalPhone>>(Detail.AdditionalTelephonesJson ?? "");
                 if(additionalPhones != null)
                 {
 					PhoneList = new ObservableCollection<AdditionalPhone>(additionalPhones);
@@ -101,8 +101,7 @@ namespace RackLog.ViewModels
             {
 				// The stored photo is Base64. It is decoded into a stream for the preview.
 				var imageBytes = Convert.FromBase64String(Detail.ImageBase64String);
-				MemoryStream imageStream = new MemoryStream(imageBytes);
-				SteelImageSource = ImageSource.FromStream(() => imageStream);
+				SteelImageSource = ImageSource.FromStream(() => new MemoryStream(imageBytes));
 			}
         }
 
@@ -183,21 +182,19 @@ namespace RackLog.ViewModels
 				}
 				IsBusy = false;
 
-				// If the user cancels, a null result clears the stored photo flag and data on the
-				// record.
-				Detail.IsCaptured = imageData != null;
-				Detail.ImageBase64String = null;
-
+				// If the user cancels, the null result keeps the stored photo, as its preview does.
 				if(imageData != null)
                 {
+					Detail.IsCaptured = true;
 					Detail.ImageBase64String = Convert.ToBase64String(imageData);
-					MemoryStream imageStream = new MemoryStream(imageData);
-					SteelImageSource = ImageSource.FromStream(() => imageStream);
+					SteelImageSource = ImageSource.FromStream(() => new MemoryStream(imageData));
                 }
             }
             catch (Exception ex)
             {
 				System.Console.WriteLine(ex.Message);
+				IsBusy = false;
+				await DisplayAlert("Error", ex.Message, "Ok");
             }
 
 			

@@ -206,14 +206,15 @@ namespace RackLog.ViewModels
                 if (viewModelParameter["protocol"] != null)
                 {
                     SteelProtocol = (SteelProtocol)viewModelParameter["protocol"];
+                    TargetDate = DateTime.ParseExact(SteelProtocol.TargetDate, App.DateFormat, null);
                     _isEditMode = true;
                 }
 
                 // The title is always overwritten from the steel's display name, even for an
                 // edited protocol, so it follows any rename of the part.
                 SteelProtocol.Title = _selectedSteel.DisplaySteelName;
-                // Pushes the default TargetDate (today) into the protocol so the date string is
-                // never left empty when the picker is never touched.
+                // Pushes TargetDate (today, or the stored date of an edited protocol) into the
+                // protocol so the date string is never left empty when the picker is never touched.
                 OnTargetDateChanged();
                 LoadImages();
             }
@@ -237,38 +238,32 @@ namespace RackLog.ViewModels
             if (SteelProtocol.IsFrontCaptured)
             {
                 byte[] imageByteArray = System.Convert.FromBase64String(SteelProtocol.FrontImageBase64String);
-                var imageStream = new MemoryStream(imageByteArray);
-                // The closure hands back the same stream on every call, so the image can be read
-                // from this stream only once.
-                FrontImageSource = ImageSource.FromStream(() => imageStream);
+                // The closure makes a new stream on every call, so the image can be read again.
+                FrontImageSource = ImageSource.FromStream(() => new MemoryStream(imageByteArray));
             }
 
             if (SteelProtocol.IsRightCaptured)
             {
                 byte[] imageByteArray = System.Convert.FromBase64String(SteelProtocol.RightImageBase64String);
-                var imageStream = new MemoryStream(imageByteArray);
-                RightImageSource = ImageSource.FromStream(() => imageStream);
+                RightImageSource = ImageSource.FromStream(() => new MemoryStream(imageByteArray));
             }
 
             if (SteelProtocol.IsLeftCaptured)
             {
                 byte[] imageByteArray = System.Convert.FromBase64String(SteelProtocol.LeftImageBase64String);
-                var imageStream = new MemoryStream(imageByteArray);
-                LeftImageSource = ImageSource.FromStream(() => imageStream);
+                LeftImageSource = ImageSource.FromStream(() => new MemoryStream(imageByteArray));
             }
 
             if (SteelProtocol.IsBehindCaptured)
             {
                 byte[] imageByteArray = System.Convert.FromBase64String(SteelProtocol.BehindImageBase64String);
-                var imageStream = new MemoryStream(imageByteArray);
-                BehindImageSource = ImageSource.FromStream(() => imageStream);
+                BehindImageSource = ImageSource.FromStream(() => new MemoryStream(imageByteArray));
             }
 
             if (SteelProtocol.IsLsoCaptured)
             {
                 byte[] imageByteArray = System.Convert.FromBase64String(SteelProtocol.LsoImageBase64String);
-                var imageStream = new MemoryStream(imageByteArray);
-                IsoImageSource = ImageSource.FromStream(() => imageStream);
+                IsoImageSource = ImageSource.FromStream(() => new MemoryStream(imageByteArray));
             }
         }
 
@@ -299,14 +294,13 @@ namespace RackLog.ViewModels
 
         /// <summary>
         /// Shared by all five sides. It is async void, so the catch block is the only place its
-        /// exceptions are handled; they are only written to the console.
+        /// exceptions are handled; they are shown to the user.
         /// </summary>
         private async void HandleImageCapture(ImageCapture imageCapture)
         {
             try
             {
                 byte[] byteArray = null;
-                MemoryStream imageStream = null;
 
                 // True selects the camera, false the gallery. Dismissing the dialog counts as
                 // false and opens the gallery.
@@ -321,62 +315,51 @@ namespace RackLog.ViewModels
                 {
                     byteArray = await App.MediaService.PickPhotoAsync();
                 }
-                // If a media call throws, the catch block runs and IsBusy is never reset to false.
+                // If a media call throws, the catch block runs and resets IsBusy.
                 IsBusy = false;
 
                 switch (imageCapture)
                 {
                     case ImageCapture.Front:
-                        // Flag and string are reset before the new bytes are applied, so a
-                        // cancelled pick (null bytes) clears the earlier photo of that side, but
-                        // the on-screen preview stays.
-                        SteelProtocol.IsFrontCaptured = byteArray != null;
-                        SteelProtocol.FrontImageBase64String = null;
+                        // A cancelled pick (null bytes) keeps the earlier photo of that side, as
+                        // the on-screen preview does.
                         if (byteArray != null)
                         {
+                            SteelProtocol.IsFrontCaptured = true;
                             SteelProtocol.FrontImageBase64String = System.Convert.ToBase64String(byteArray);
-                            imageStream = new MemoryStream(byteArray);
-                            FrontImageSource = ImageSource.FromStream(() => imageStream);
+                            FrontImageSource = ImageSource.FromStream(() => new MemoryStream(byteArray));
                         }
                         break;
                     case ImageCapture.Right:
-                        SteelProtocol.IsRightCaptured = byteArray != null;
-                        SteelProtocol.RightImageBase64String = null;
                         if (byteArray != null)
                         {
+                            SteelProtocol.IsRightCaptured = true;
                             SteelProtocol.RightImageBase64String = System.Convert.ToBase64String(byteArray);
-                            imageStream = new MemoryStream(byteArray);
-                            RightImageSource = ImageSource.FromStream(() => imageStream);
+                            RightImageSource = ImageSource.FromStream(() => new MemoryStream(byteArray));
                         }
                         break;
                     case ImageCapture.Left:
-                        SteelProtocol.IsLeftCaptured = byteArray != null;
-                        SteelProtocol.LeftImageBase64String = null;
                         if (byteArray != null)
                         {
+                            SteelProtocol.IsLeftCaptured = true;
                             SteelProtocol.LeftImageBase64String = System.Convert.ToBase64String(byteArray);
-                            imageStream = new MemoryStream(byteArray);
-                            LeftImageSource = ImageSource.FromStream(() => imageStream);
+                            LeftImageSource = ImageSource.FromStream(() => new MemoryStream(byteArray));
                         }
                         break;
                     case ImageCapture.Behind:
-                        SteelProtocol.IsBehindCaptured = byteArray != null;
-                        SteelProtocol.BehindImageBase64String = null;
                         if (byteArray != null)
                         {
+                            SteelProtocol.IsBehindCaptured = true;
                             SteelProtocol.BehindImageBase64String = System.Convert.ToBase64String(byteArray);
-                            imageStream = new MemoryStream(byteArray);
-                            BehindImageSource = ImageSource.FromStream(() => imageStream);
+                            BehindImageSource = ImageSource.FromStream(() => new MemoryStream(byteArray));
                         }
                         break;
                     case ImageCapture.Lso:
-                        SteelProtocol.IsLsoCaptured = byteArray != null;
-                        SteelProtocol.LsoImageBase64String = null;
                         if (byteArray != null)
                         {
+                            SteelProtocol.IsLsoCaptured = true;
                             SteelProtocol.LsoImageBase64String = System.Convert.ToBase64String(byteArray);
-                            imageStream = new MemoryStream(byteArray);
-                            IsoImageSource = ImageSource.FromStream(() => imageStream);
+                            IsoImageSource = ImageSource.FromStream(() => new MemoryStream(byteArray));
                         }
                         break;
                 }
@@ -384,6 +367,8 @@ namespace RackLog.ViewModels
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                IsBusy = false;
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 
@@ -408,9 +393,9 @@ namespace RackLog.ViewModels
                 // Protocols are compared by status, or by OtherStatus when the status is "Other".
                 // Two "Other" records with the same free text count as duplicates, and this
                 // record's own Status is not checked for "Other" there.
-                var sameProtocol = _selectedSteel.SteelProtocols?.FirstOrDefault(x =>
-                (x.Status != "Other" && x.Status == SteelProtocol.Status) ||
-                (x.Status == "Other" && x.OtherStatus == SteelProtocol.OtherStatus));
+                var sameProtocol = _selectedSteel.SteelProtocols?.FirstOrDefault(x => x.Id != SteelProtocol.Id &&
+                ((x.Status != "Other" && x.Status == SteelProtocol.Status) ||
+                (x.Status == "Other" && x.OtherStatus == SteelProtocol.OtherStatus)));
 
                 if (sameProtocol != null)
                 {

@@ -150,8 +150,7 @@ namespace RackLog.ViewModels
         }
 
         /// <summary>
-        /// A cancelled pick sets the flag to false but keeps the old Base64 string, and nothing is
-        /// saved in that case.
+        /// A cancelled pick keeps the old photo and its flag, and nothing is saved in that case.
         /// </summary>
         private async void OnParticipantCaptureClicked()
         {
@@ -173,9 +172,9 @@ namespace RackLog.ViewModels
                 }
                 IsBusy = false;
 
-                SelectedProtocol.IsParticipantsCaptured = byteArray != null;
                 if (byteArray != null)
                 {
+                    SelectedProtocol.IsParticipantsCaptured = true;
                     SelectedProtocol.ParticipantsImageBase64String = System.Convert.ToBase64String(byteArray);
                     SaveToDatabase();
                 }
@@ -183,6 +182,8 @@ namespace RackLog.ViewModels
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                IsBusy = false;
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

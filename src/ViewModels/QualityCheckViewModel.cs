@@ -198,6 +198,7 @@ namespace RackLog.ViewModels
                 IsSampleAcceptedNo = QualityCheck.SampleAccepted == Response.No.ToString();
                 IsSampleAcceptedYes = QualityCheck.SampleAccepted == Response.Yes.ToString();
                 IsSampleAcceptedRestriction = QualityCheck.SampleAccepted == Response.WithRestrictions.ToString();
+                TargetDate = DateTime.ParseExact(QualityCheck.ReportDate, App.DateFormat, null);
             }
             else
             {
@@ -249,8 +250,8 @@ namespace RackLog.ViewModels
             {
                 FeatureList = new ObservableCollection<Feature>(QualityCheck.FeatureList);
 
-                // Writes the default TargetDate (today) into ReportDate, which overwrites any date
-                // already stored on an opened report.
+                // Writes TargetDate into ReportDate: today for a new report, the stored date for an
+                // opened one.
                 OnReportDateChanged();
                 LoadImages();
             }
@@ -290,17 +291,15 @@ namespace RackLog.ViewModels
             if (QualityCheck.IsA1Captured)
             {
                 byte[] photoData = Convert.FromBase64String(QualityCheck.A1ImageBase64String);
-                var imageStream = new MemoryStream(photoData);
 
-                A1ImageSource = ImageSource.FromStream(() => imageStream);
+                A1ImageSource = ImageSource.FromStream(() => new MemoryStream(photoData));
             }
 
             if (QualityCheck.IsA3Captured)
             {
                 byte[] photoData = Convert.FromBase64String(QualityCheck.A3ImageBase64String);
-                var imageStream = new MemoryStream(photoData);
 
-                A3ImageSource = ImageSource.FromStream(() => imageStream);
+                A3ImageSource = ImageSource.FromStream(() => new MemoryStream(photoData));
             }
         }
         #endregion
@@ -472,7 +471,6 @@ namespace RackLog.ViewModels
             try
             {
                 byte[] bytes = null;
-                MemoryStream imageStream = null;
 
                 var result = await DisplayAlert("Select Image Source", "", "Open Camera", "Open Gallery");
 
@@ -493,28 +491,26 @@ namespace RackLog.ViewModels
                 {
                     case ImageCapture.A1:
                         {
-                            // Each stream is made once and returned by the factory on every call,
-                            // so after it has been read once, later reads start at its end.
-                            QualityCheck.IsA1Captured = bytes != null;
+                            // The factory makes a new stream on every call, so the image can be
+                            // read again; a cancelled pick keeps the earlier photo.
                             if (bytes != null)
                             {
+                                QualityCheck.IsA1Captured = true;
                                 QualityCheck.A1ImageBase64String = Convert.ToBase64String(bytes);
 
-                                imageStream = new MemoryStream(bytes);
-                                A1ImageSource = ImageSource.FromStream(() => imageStream);
+                                A1ImageSource = ImageSource.FromStream(() => new MemoryStream(bytes));
                             }
                         }
                         break;
 
                     case ImageCapture.A3:
                         {
-                            QualityCheck.IsA3Captured = bytes != null;
                             if (bytes != null)
                             {
+                                QualityCheck.IsA3Captured = true;
                                 QualityCheck.A3ImageBase64String = Convert.ToBase64String(bytes);
 
-                                imageStream = new MemoryStream(bytes);
-                                A3ImageSource = ImageSource.FromStream(() => imageStream);
+                                A3ImageSource = ImageSource.FromStream(() => new MemoryStream(bytes));
                             }
                         }
 
@@ -524,6 +520,8 @@ namespace RackLog.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                IsBusy = false;
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

@@ -94,9 +94,7 @@ namespace RackLog.ViewModels
             if (User.IsCaptured)
             {
                 var binaryData = Convert.FromBase64String(User.ImageBase64String);
-                var imageStream = new System.IO.MemoryStream(binaryData);
-
-                LogoImageSource = ImageSource.FromStream(() => imageStream);
+                LogoImageSource = ImageSource.FromStream(() => new System.IO.MemoryStream(binaryData));
             }
         }
 
@@ -166,20 +164,19 @@ namespace RackLog.ViewModels
 
                 IsBusy = false;
 
-                User.IsCaptured = imageByteArray != null;
-                User.ImageBase64String = null;
-
                 if (imageByteArray != null)
                 {
+                    User.IsCaptured = true;
                     User.ImageBase64String = Convert.ToBase64String(imageByteArray);
-                    var imageStream = new System.IO.MemoryStream(imageByteArray);                    
 
-                    LogoImageSource = ImageSource.FromStream(() => imageStream);
+                    LogoImageSource = ImageSource.FromStream(() => new System.IO.MemoryStream(imageByteArray));
                 }
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                IsBusy = false;
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

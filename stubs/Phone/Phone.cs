@@ -53,7 +53,11 @@ namespace RackLog.Phone
         {
             PhonePlatform.Init();
             if (_current == null)
+            {
                 MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Phone), Page.AlertSignalName, (page, alert) => _current.Alert = alert);
+                // A pushed page is on the screen, so it can show its own alerts.
+                App.Navigation.Pushed += (sender, args) => args.Page.IsPlatformEnabled = true;
+            }
 
             _current = new Phone();
             App.IsQCEnabled = qualityCheckEdition;

@@ -168,5 +168,34 @@ namespace RackLog.Tests
             }
             Environment.SetEnvironmentVariable("RACKLOG_PHOTO", path);
         }
+
+        /// <summary>
+        /// Makes the camera and gallery fail, as when the user has not allowed them.
+        /// </summary>
+        protected static void BreakCamera() => Environment.SetEnvironmentVariable("RACKLOG_PHOTO", Path.Combine(DataFolder, "missing.png"));
+
+        /// <summary>
+        /// Takes or picks a photo with the given source and expects the failure to be shown and the
+        /// page to be usable again.
+        /// </summary>
+        protected void ExpectPhotoError(string photoButton, string source = "Open Camera")
+        {
+            BreakCamera();
+            Tap(photoButton);
+            Answer(source);
+            Assert.True(Phone.Alert?.Title == "Error", $"No error alert:\n{Screen}");
+            Answer("Ok");
+            Assert.DoesNotContain("(busy)", Screen);
+        }
+
+        /// <summary>
+        /// Takes a photo and cancels it.
+        /// </summary>
+        protected void CancelPhoto(string photoButton)
+        {
+            Environment.SetEnvironmentVariable("RACKLOG_PHOTO", null);
+            Tap(photoButton);
+            Answer("Open Gallery");
+        }
     }
 }

@@ -104,7 +104,7 @@ namespace RackLog.Tests
         }
 
         [Fact]
-        public void SettingsTakesThePictureAndACancelledPickClearsIt()
+        public void SettingsTakesThePictureAndKeepsItWhenAPickIsCancelledOrFails()
         {
             Start();
             Tap("Settings");
@@ -120,12 +120,12 @@ namespace RackLog.Tests
             Assert.NotNull(viewModel.LogoImageSource);
             Assert.Contains("picture (Logo)", Screen);
 
-            Environment.SetEnvironmentVariable("RACKLOG_PHOTO", null);
-            Tap("picture");
-            Answer("Open Gallery");
-            Assert.False(viewModel.User.IsCaptured);
-            Assert.Null(viewModel.User.ImageBase64String);
-            Assert.Contains("camera (Logo)", Screen);
+            var photo = viewModel.User.ImageBase64String;
+            CancelPhoto("picture");
+            Assert.Equal((true, photo), (viewModel.User.IsCaptured, viewModel.User.ImageBase64String));
+            Assert.Contains("picture (Logo)", Screen);
+            ExpectPhotoError("picture");
+            Assert.Equal((true, photo), (viewModel.User.IsCaptured, viewModel.User.ImageBase64String));
         }
 
         [Fact]

@@ -21,7 +21,7 @@ namespace RackLog.Tests
             Status = "Prototype", Place = "Kiel", ContainerBuilder = "Stahlbau Nord", ContactPerson = "Herr Lange", Comments = "Erste Abnahme",
             IsFrontCaptured = true, FrontImageBase64String = Picture, IsRightCaptured = true, RightImageBase64String = Picture,
             IsLeftCaptured = true, LeftImageBase64String = Picture, IsBehindCaptured = true, BehindImageBase64String = Picture,
-            IsLsoCaptured = true, LsoImageBase64String = Picture, IsParticipantsCaptured = true, ParticipantsImageBase64String = Picture,
+            IsLsoCaptured = true, LsoImageBase64String = Picture, IsParticipantsCaptured = true, ParticipantsImageBase64String = Picture, TargetDate = "01.02.2027",
             ProtocolLogs = new ObservableCollection<SteelLog>
             {
                 new SteelLog
@@ -32,7 +32,8 @@ namespace RackLog.Tests
                         new Comment { Comments = "Strebe richten", Prefix = "1.1", IsCaptured = true, ImageBase64String = Picture },
                         new Comment { Comments = "Naht prüfen", Prefix = "1.2" }
                     }
-                }
+                },
+                new SteelLog { Heading = "Boden", Prefix = "2", Responsible = "Herr Lange", TargetDate = "01.02.2027" }
             },
             AcceptedComponents = new ObservableCollection<AdditionalInput> { new AdditionalInput { LeftText = "Strebe", RightText = "4711" } },
             ResultComments = "in Ordnung", ProceedComments = "Serie freigeben", IsContainerRemovedYes = true,
@@ -48,7 +49,7 @@ namespace RackLog.Tests
             Tap("Protokoll_Prototype");
             Tap("WEITER");
             Pick("Protokollpunkt / Bild getrennt", pictureType);
-            return $"RackLog_App_Protokoll_Prototype_12_Rahmen_{DateTime.Today:dd.MM.yyyy}";
+            return "RackLog_App_Protokoll_Prototype_12_Rahmen_01.02.2027";
         }
 
         static int PageCount(string path) => PdfReader.Open(path, PdfDocumentOpenMode.Import).PageCount;
@@ -108,13 +109,17 @@ namespace RackLog.Tests
         }
 
         [Fact]
-        public void MainPageSharesATwoPagePdfOfTwoContainerPictures()
+        public void MainPageSharesATwoPagePdfOfTwoContainerPicturesAndNeedsBoth()
         {
             StartLicensed();
-            foreach (var number in new[] { "1", "2" })
-                Stored(() => App.Database.SaveSteelAsync(new SteelDetail { ComponentName = "Rahmen", ContainerNumber = number, IsCaptured = true, ImageBase64String = Picture }));
+            SteelDetail Container(string number) => new SteelDetail { ComponentName = "Rahmen", ContainerNumber = number, IsCaptured = true, ImageBase64String = Picture };
+            Stored(() => App.Database.SaveSteelAsync(Container("1")));
             App.NavigationManager.PushAsync(IocHelper.Resolve<MainPage>());
             Phone.Settle();
+            Tap("Generate PDF");
+            ExpectAlert("Two stored steel containers are needed");
+            Answer("Ok");
+            Stored(() => App.Database.SaveSteelAsync(Container("2")));
 
             Tap("Generate PDF");
 

@@ -37,6 +37,11 @@ namespace RackLog.Tests
                 Answer("Open Camera");
                 Assert.Contains($"picture ({side})", Screen);
             }
+            CancelPhoto("picture (vorne)");
+            ExpectPhotoError("picture (vorne)");
+            ChoosePhoto();
+            Tap("WEITER");
+            Phone.Execute("back");
             Tap("WEITER");
 
             Assert.IsType<ProtocolSecondPage>(Phone.TopPage);
@@ -75,7 +80,7 @@ namespace RackLog.Tests
         [Fact]
         public void AnOpenedProtocolContinuesUnderItsOwnStatus()
         {
-            OpenContainer(new SteelProtocol { Status = "Serienabnahme", Place = "Kiel", ContainerBuilder = "Stahlbau Nord", PdfName = "Serie" });
+            OpenContainer(new SteelProtocol { Status = "Serienabnahme", Place = "Kiel", ContainerBuilder = "Stahlbau Nord", PdfName = "Serie", TargetDate = "01.02.2027" });
             Tap("Serie");
             Assert.Contains("Ort * = Kiel", Screen);
             Type("Ort *", "Hamburg");
@@ -84,7 +89,7 @@ namespace RackLog.Tests
 
             Assert.IsType<ProtocolSecondPage>(Phone.TopPage);
             var protocol = Assert.Single(StoredProtocols());
-            Assert.Equal("Hamburg", protocol.Place);
+            Assert.Equal(("Hamburg", "01.02.2027"), (protocol.Place, protocol.TargetDate));
         }
 
         [Fact]
@@ -130,9 +135,14 @@ namespace RackLog.Tests
             Tap("1.1 Strebe richten");
             Assert.Contains(" = Strebe richten", Screen);
             TypeUnlabelled(1, "Strebe links richten");
+            var photo = PhotoBase64;
+            CancelPhoto("picture");
+            ExpectPhotoError("picture");
             Tap("SICHERN");
             Assert.Contains("1.1 Strebe links richten", Screen);
-            Assert.Equal(new[] { "Strebe links richten", "Naht prüfen" }, StoredProtocols()[0].ProtocolLogs[0].CommentsList.Select(c => c.Comments));
+            log = StoredProtocols()[0].ProtocolLogs[0];
+            Assert.Equal(new[] { "Strebe links richten", "Naht prüfen" }, log.CommentsList.Select(c => c.Comments));
+            Assert.Equal(("15.03.2027", true, photo), (log.TargetDate, log.CommentsList[0].IsCaptured, log.CommentsList[0].ImageBase64String));
         }
 
         [Fact]
@@ -225,6 +235,9 @@ namespace RackLog.Tests
             Assert.Equal("Teilnehmerliste Abnahme [captured]", Item("Teilnehmerliste").Text);
             var protocol = Assert.Single(StoredProtocols());
             Assert.Equal((true, PhotoBase64, "Protokollpunkt / Bild zusammen"), (protocol.IsParticipantsCaptured, protocol.ParticipantsImageBase64String, protocol.PdfPictureType));
+            CancelPhoto("Teilnehmerliste Abnahme");
+            ExpectPhotoError("Teilnehmerliste Abnahme");
+            Assert.True(TopContext<ProtocolSecondViewModel>().SelectedProtocol.IsParticipantsCaptured);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace RackLog.Tests
         static void Store(string sltNumber, string reportType = "Prototyp") =>
             Stored(() => App.Database.SaveQualityCheckAsync(new QualityCheck
             {
-                SltContainerNumber = sltNumber, ReportType = reportType,
+                SltContainerNumber = sltNumber, ReportType = reportType, ReportDate = "03.04.2027",
                 FeatureListJson = JsonConvert.SerializeObject(new[] { new Feature { FeatureName = "Grundgestell", MetricList = new() { new Metric { MetricName = "Schweißnähte" } } } })
             }));
 
@@ -167,12 +167,15 @@ namespace RackLog.Tests
 
             Tap("Abnahme Protokoll_Serie_4711");
             Assert.Contains("Umgebaut durch = Werk Nord", Screen);
+            CancelPhoto("picture (A1");
+            ExpectPhotoError("picture (A1");
             Assert.Equal("ja [crosscheck]", Item("ja", 0).Text);
             Assert.Equal("mit Einschränkungen [crosscheck]", Item("mit Einschränkungen").Text);
             Phone.Execute("back");
 
-            check = Assert.Single(StoredChecks());
-            Assert.Equal(("Yes", "WithRestrictions"), (check.DefectFound, check.SampleAccepted));
+            var reopened = Assert.Single(StoredChecks());
+            Assert.Equal(("Yes", "WithRestrictions", "03.04.2027"), (reopened.DefectFound, reopened.SampleAccepted, reopened.ReportDate));
+            Assert.Equal((true, check.A1ImageBase64String), (reopened.IsA1Captured, reopened.A1ImageBase64String));
         }
 
         [Fact]

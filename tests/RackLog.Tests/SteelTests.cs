@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using RackLog.Models;
+using RackLog.Utility.Helpers;
 using RackLog.ViewModels;
 using RackLog.Views.Controls;
 using RackLog.Views.Pages;
@@ -147,12 +148,49 @@ namespace RackLog.Tests
             Assert.Equal("0170 555", ((Entry)RowEntries<AdditionalPhone>()[0]).Text);
             Assert.NotNull(TopContext<CreateSteelViewModel>().SteelImageSource);
             Type("Firma/OEM*", "Stahlbau Süd");
+            CancelPhoto("picture");
+            ExpectPhotoError("picture");
             Tap("SICHERN");
             Answer("Ok");
 
             var stored = Assert.Single(StoredSteels());
-            Assert.Equal((steel.Id, "Stahlbau Süd"), (stored.Id, stored.Company));
+            Assert.Equal((steel.Id, "Stahlbau Süd", true, "AQID"), (stored.Id, stored.Company, stored.IsCaptured, stored.ImageBase64String));
             Assert.Equal("Boden", Assert.Single(JsonConvert.DeserializeObject<List<AdditionalInput>>(stored.AdditionalInputsJson)).LeftText);
+        }
+
+        [Fact]
+        public void EditContainerStoredWithoutRowsOpensWithEmptyRows()
+        {
+            StartLicensed();
+            Stored(() => App.Database.SaveSteelAsync(new SteelDetail { Company = "Stahlbau Nord", ContainerNumber = "12", ComponentName = "Rahmen", IsCaptured = true, ImageBase64String = "AQID" }));
+            Tap("Stahl");
+            Tap("Rahmen 12");
+
+            Tap("Daten ändern");
+
+            Assert.NotNull(TopContext<CreateSteelViewModel>().SteelImageSource);
+            Tap("SICHERN");
+            Answer("Ok");
+            Assert.Equal(("[]", "[]"), (StoredSteels()[0].AdditionalInputsJson, StoredSteels()[0].AdditionalTelephonesJson));
+        }
+
+        [Fact]
+        public void PoppingToAPageOnTheStackReturnsToItAndToTheTopPageStays()
+        {
+            StartLicensed();
+            Store("Rahmen", "12");
+            Tap("Stahl");
+            Tap("Rahmen 12");
+
+            App.NavigationManager.PopToPageAsync(IocHelper.Resolve<SteelDetailHomePage>());
+            Phone.Settle();
+            Assert.IsType<SteelDetailHomePage>(Phone.TopPage);
+
+            Tap("Neues Protokoll erstellen");
+            App.NavigationManager.PopToPageAsync(IocHelper.Resolve<SteelHomePage>());
+            Phone.Settle();
+            Assert.IsType<SteelHomePage>(Phone.TopPage);
+            Assert.Equal(2, Phone.TopPage.Navigation.NavigationStack.Count);
         }
 
         [Fact]

@@ -37,15 +37,15 @@ namespace RackLog.Services.Database
         /// </summary>
         public RacklogDatabase()
         {
-            // This is fire-and-forget, so the constructor returns before the tables exist, and an
-            // exception thrown during creation is not observed by the caller.
-            InitializeAsync();
+            // Waits for the tables, so the first query finds them; an error during creation is
+            // thrown to the caller.
+            InitializeAsync().GetAwaiter().GetResult();
         }
 
         /// <summary>
         /// Initialize the RackLog database and create tables.
         /// </summary>
-        async void InitializeAsync()
+        async Task InitializeAsync()
         {
             // TableMappings only lists types this connection has already mapped, so on a fresh
             // process all three creates run. CreateTablesAsync keeps existing rows and only adds

@@ -121,8 +121,11 @@ namespace RackLog.Services.Navigation
                         App.Navigation.Navigation.RemovePage(pages[i]);
                     }
 
-                    //Pop to the page indicated
-                    await this.PopAsync(refresh, parameter);
+                    //Pop to the page indicated, unless it is already on top
+                    if (indexOfPage < count - 1)
+                    {
+                        await this.PopAsync(refresh, parameter);
+                    }
                 }
                 else
                 {

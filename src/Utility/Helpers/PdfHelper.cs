@@ -765,7 +765,10 @@ namespace RackLog.Utility.Helpers
                 List<Comment> comments = new List<Comment>();
                 foreach (var log in logs)
                 {
-                    comments.AddRange(log.CommentsList);
+                    if (log.CommentsList != null)
+                    {
+                        comments.AddRange(log.CommentsList);
+                    }
                 }
 
                 bool isLeft = true;
