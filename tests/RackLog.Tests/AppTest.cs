@@ -170,19 +170,14 @@ namespace RackLog.Tests
         }
 
         /// <summary>
-        /// Makes the camera and gallery fail, as when the user has not allowed them.
+        /// Makes the camera fail, as when the user has not allowed it, takes a photo and expects
+        /// the failure to be shown and the page to be usable again.
         /// </summary>
-        protected static void BreakCamera() => Environment.SetEnvironmentVariable("RACKLOG_PHOTO", Path.Combine(DataFolder, "missing.png"));
-
-        /// <summary>
-        /// Takes or picks a photo with the given source and expects the failure to be shown and the
-        /// page to be usable again.
-        /// </summary>
-        protected void ExpectPhotoError(string photoButton, string source = "Open Camera")
+        protected void ExpectPhotoError(string photoButton)
         {
-            BreakCamera();
+            Environment.SetEnvironmentVariable("RACKLOG_PHOTO", Path.Combine(DataFolder, "missing.png"));
             Tap(photoButton);
-            Answer(source);
+            Answer("Open Camera");
             Assert.True(Phone.Alert?.Title == "Error", $"No error alert:\n{Screen}");
             Answer("Ok");
             Assert.DoesNotContain("(busy)", Screen);

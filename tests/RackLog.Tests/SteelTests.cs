@@ -171,7 +171,8 @@ namespace RackLog.Tests
             Assert.NotNull(TopContext<CreateSteelViewModel>().SteelImageSource);
             Tap("SICHERN");
             Answer("Ok");
-            Assert.Equal(("[]", "[]"), (StoredSteels()[0].AdditionalInputsJson, StoredSteels()[0].AdditionalTelephonesJson));
+            var stored = Assert.Single(StoredSteels());
+            Assert.Equal(("[]", "[]"), (stored.AdditionalInputsJson, stored.AdditionalTelephonesJson));
         }
 
         [Fact]
