@@ -19,9 +19,9 @@ namespace RackLog.JsonData
                 Assembly assembly = Assembly.GetExecutingAssembly();
                 // The resource name is the root namespace plus folder, so filePath must match the
                 // embedded file name exactly, including extension.
-                string filePathNAme = $"RackLog.JsonData.{filePath}";
+                string resourceName = $"RackLog.JsonData.{filePath}";
 
-                using (Stream stream = assembly.GetManifestResourceStream(filePathNAme))
+                using (Stream stream = assembly.GetManifestResourceStream(resourceName))
                 {
                     if (stream != null)
                     {

@@ -46,8 +46,8 @@ namespace RackLog.ViewModels
 			// stays and an alert asks for the id.
 			if (App.IsLicenseAvailable)
 			{
-				var steelNavigationPage = Utility.Helpers.IocHelper.Resolve<SteelHomePage>();
-				App.NavigationManager.PushAsync(steelNavigationPage);
+				var steelHomePage = Utility.Helpers.IocHelper.Resolve<SteelHomePage>();
+				App.NavigationManager.PushAsync(steelHomePage);
 			}
             else
             {
@@ -59,8 +59,8 @@ namespace RackLog.ViewModels
         {
 			if (App.IsLicenseAvailable)
 			{
-				var checkNavigationPage = Utility.Helpers.IocHelper.Resolve<QualityCheckHomePage>();
-				App.NavigationManager.PushAsync(checkNavigationPage);
+				var qualityCheckHomePage = Utility.Helpers.IocHelper.Resolve<QualityCheckHomePage>();
+				App.NavigationManager.PushAsync(qualityCheckHomePage);
 			}
             else
             {

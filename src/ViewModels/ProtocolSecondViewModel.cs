@@ -277,14 +277,14 @@ namespace RackLog.ViewModels
 
         private void OnCommentSelected(Comment comment)
         {
-            var getProtocolLog = SelectedProtocol.ProtocolLogs.FirstOrDefault(x => x.CommentsList.FirstOrDefault(y => y.Id == comment.Id) != null);
+            var steelLog = SelectedProtocol.ProtocolLogs.FirstOrDefault(x => x.CommentsList.FirstOrDefault(y => y.Id == comment.Id) != null);
             // Copies the selected comment's text into the log so the edit page opens with that
             // text.
-            getProtocolLog.Comments = comment.Comments;
+            steelLog.Comments = comment.Comments;
 
             var viewModelParameter = new Dictionary<string, object>();
             viewModelParameter.Add("protocol", SelectedProtocol);
-            viewModelParameter.Add("log", getProtocolLog);
+            viewModelParameter.Add("log", steelLog);
             viewModelParameter.Add("isEdit", true);
             viewModelParameter.Add("comment", comment);
 

@@ -235,22 +235,22 @@ namespace RackLog.Utility.Helpers
             {
                 // Image centres are at 1/4 and 3/4 of the page width. The labels below are centred
                 // in the matching half-page rectangles.
-                XRect rightRect = new XRect(page.Width / 4 - 90, startPosition, 180, 240);
+                XRect leftRect = new XRect(page.Width / 4 - 90, startPosition, 180, 240);
                 var imageBytesTmp = Convert.FromBase64String(protocol.FrontImageBase64String);
                 MemoryStream strm = new MemoryStream(imageBytesTmp);
                 XImage img2 = XImage.FromStream(() => strm);
-                gfx.DrawImage(img2, rightRect);
+                gfx.DrawImage(img2, leftRect);
             }
             XRect mainRectL1 = new XRect(0, startPosition + 250, page.Width / 2, fontHeight);
             gfx.DrawString("vorne", font, XBrushes.Black, mainRectL1, XStringFormats.Center);
 
             if (!string.IsNullOrEmpty(protocol.RightImageBase64String))
             {
-                XRect leftRect = new XRect(3 * page.Width / 4 - 90, startPosition, 180, 240);
+                XRect rightRect = new XRect(3 * page.Width / 4 - 90, startPosition, 180, 240);
                 var imageBytesTmp = Convert.FromBase64String(protocol.RightImageBase64String);
                 MemoryStream strm = new MemoryStream(imageBytesTmp);
                 XImage img2 = XImage.FromStream(() => strm);
-                gfx.DrawImage(img2, leftRect);
+                gfx.DrawImage(img2, rightRect);
             }
             XRect mainRectR1 = new XRect(page.Width / 2, startPosition + 250, page.Width / 2, fontHeight);
             gfx.DrawString("rechts", font, XBrushes.Black, mainRectR1, XStringFormats.Center);
@@ -261,22 +261,22 @@ namespace RackLog.Utility.Helpers
             startPosition += 290;
             if (!string.IsNullOrEmpty(protocol.LeftImageBase64String))
             {
-                XRect rightRect = new XRect(page.Width / 4 - 90, startPosition, 180, 240);
+                XRect leftRect = new XRect(page.Width / 4 - 90, startPosition, 180, 240);
                 var imageBytesTmp = Convert.FromBase64String(protocol.LeftImageBase64String);
                 MemoryStream strm = new MemoryStream(imageBytesTmp);
                 XImage img2 = XImage.FromStream(() => strm);
-                gfx.DrawImage(img2, rightRect);
+                gfx.DrawImage(img2, leftRect);
             }
             XRect mainRectL2 = new XRect(0, startPosition + 250, page.Width / 2, fontHeight);
             gfx.DrawString("links", font, XBrushes.Black, mainRectL2, XStringFormats.Center);
 
             if (!string.IsNullOrEmpty(protocol.BehindImageBase64String))
             {
-                XRect leftRect = new XRect(3 * page.Width / 4 - 90, startPosition, 180, 240);
+                XRect rightRect = new XRect(3 * page.Width / 4 - 90, startPosition, 180, 240);
                 var imageBytesTmp = Convert.FromBase64String(protocol.BehindImageBase64String);
                 MemoryStream strm = new MemoryStream(imageBytesTmp);
                 XImage img2 = XImage.FromStream(() => strm);
-                gfx.DrawImage(img2, leftRect);
+                gfx.DrawImage(img2, rightRect);
             }
             XRect mainRectR2 = new XRect(page.Width / 2, startPosition + 250, page.Width / 2, fontHeight);
             gfx.DrawString("hinten", font, XBrushes.Black, mainRectR2, XStringFormats.Center);
@@ -567,7 +567,7 @@ namespace RackLog.Utility.Helpers
                         {
                             if (!string.IsNullOrWhiteSpace(comment.DisplayComments))
                             {
-                                double displayWidth = 0;
+                                double displayHeight = 0;
                                 var strArray = comment.DisplayComments.Split('\n');
                                 foreach (string text in strArray)
                                 {
@@ -575,11 +575,11 @@ namespace RackLog.Utility.Helpers
                                     // Each newline-separated paragraph is estimated on its own, at
                                     // 5 pt padding each. The sum sets the formatter rectangle
                                     // height, so an underestimate clips the text.
-                                    displayWidth += (tmpLines * fontHeight + (tmpLines - 1) * 6 + 5);
+                                    displayHeight += (tmpLines * fontHeight + (tmpLines - 1) * 6 + 5);
                                 }
 
                                 // Check if we need to start a new page
-                                if (startPosition + displayWidth > page.Height - 50)
+                                if (startPosition + displayHeight > page.Height - 50)
                                 {
                                     gfx.Dispose();
                                     gfx = null;
@@ -589,10 +589,10 @@ namespace RackLog.Utility.Helpers
                                     tf = new XTextFormatter(gfx);
                                     startPosition = 50;
                                 }
-                                rect = new XRect(borderwidth + 20, startPosition, width4, displayWidth);
+                                rect = new XRect(borderwidth + 20, startPosition, width4, displayHeight);
                                 tf.DrawString($"{comment.DisplayComments ?? ""}", font, XBrushes.Black, rect, XStringFormats.TopLeft);
 
-                                startPosition += displayWidth + innerRowOffset;
+                                startPosition += displayHeight + innerRowOffset;
                             }
                         }
 
@@ -622,17 +622,17 @@ namespace RackLog.Utility.Helpers
                                     // Images alternate between the left and right quarter-page
                                     // centres. Each is 180 × 240 pt, centred by subtracting half
                                     // its width (90).
-                                    XRect rightRect1 = isLeft ? new XRect(page.Width / 4 - 90, startPosition, 180, 240) : new XRect(3 * page.Width / 4 - 90, startPosition, 180, 240);
+                                    XRect imageRect = isLeft ? new XRect(page.Width / 4 - 90, startPosition, 180, 240) : new XRect(3 * page.Width / 4 - 90, startPosition, 180, 240);
                                     var imageBytesTmp = Convert.FromBase64String(comment.ImageBase64String);
                                     MemoryStream strm = new MemoryStream(imageBytesTmp);
                                     XImage img2 = XImage.FromStream(() => strm);
-                                    gfx.DrawImage(img2, rightRect1);
+                                    gfx.DrawImage(img2, imageRect);
 
                                     // This is inside the non-empty image check, so the label
                                     // always lands 250 below the image top.
-                                    XRect mainRectL1 = isLeft ? new XRect(0, !string.IsNullOrEmpty(comment.ImageBase64String) ? startPosition + 250 : startPosition, page.Width / 2, fontHeight) : new XRect(page.Width / 2, !string.IsNullOrEmpty(comment.ImageBase64String) ? startPosition + 250 : startPosition, page.Width / 2, fontHeight);
+                                    XRect labelRect = isLeft ? new XRect(0, !string.IsNullOrEmpty(comment.ImageBase64String) ? startPosition + 250 : startPosition, page.Width / 2, fontHeight) : new XRect(page.Width / 2, !string.IsNullOrEmpty(comment.ImageBase64String) ? startPosition + 250 : startPosition, page.Width / 2, fontHeight);
 
-                                    gfx.DrawString($"#{comment.Prefix}", font, XBrushes.Black, mainRectL1, XStringFormats.Center);
+                                    gfx.DrawString($"#{comment.Prefix}", font, XBrushes.Black, labelRect, XStringFormats.Center);
 
                                     // isLeft flips back to true after every second image, which
                                     // completes a row and moves y down. Left and right images of
@@ -791,15 +791,15 @@ namespace RackLog.Utility.Helpers
                             startPosition = 50;
                         }
 
-                        XRect rightRect1 = isLeft ? new XRect(page.Width / 4 - 90, startPosition, 180, 240) : new XRect(3 * page.Width / 4 - 90, startPosition, 180, 240);
+                        XRect imageRect = isLeft ? new XRect(page.Width / 4 - 90, startPosition, 180, 240) : new XRect(3 * page.Width / 4 - 90, startPosition, 180, 240);
                         var imageBytesTmp = Convert.FromBase64String(comment.ImageBase64String);
                         MemoryStream strm = new MemoryStream(imageBytesTmp);
                         XImage img2 = XImage.FromStream(() => strm);
-                        gfx.DrawImage(img2, rightRect1);
+                        gfx.DrawImage(img2, imageRect);
 
-                        XRect mainRectL1 = isLeft ? new XRect(0, !string.IsNullOrEmpty(comment.ImageBase64String) ? startPosition + 250 : startPosition, page.Width / 2, fontHeight) : new XRect(page.Width / 2, !string.IsNullOrEmpty(comment.ImageBase64String) ? startPosition + 250 : startPosition, page.Width / 2, fontHeight);
+                        XRect labelRect = isLeft ? new XRect(0, !string.IsNullOrEmpty(comment.ImageBase64String) ? startPosition + 250 : startPosition, page.Width / 2, fontHeight) : new XRect(page.Width / 2, !string.IsNullOrEmpty(comment.ImageBase64String) ? startPosition + 250 : startPosition, page.Width / 2, fontHeight);
 
-                        gfx.DrawString($"#{comment.Prefix}", font, XBrushes.Black, mainRectL1, XStringFormats.Center);
+                        gfx.DrawString($"#{comment.Prefix}", font, XBrushes.Black, labelRect, XStringFormats.Center);
 
                         isLeft = !isLeft;
                         if (isLeft)
@@ -1440,10 +1440,10 @@ namespace RackLog.Utility.Helpers
             // The text height is estimated from one-line width over the content width: lines ×
             // fontHeight plus margin between lines. That decides how far y moves.
             int textLines = (int)(textWidth / (page.Width - 2 * horizontalMargin2)) + 1;
-            double requiredWidth = textLines * fontHeight + (textLines - 1) * margin;
+            double requiredHeight = textLines * fontHeight + (textLines - 1) * margin;
             rect = new XRect(horizontalMargin2, startPosition, page.Width - 2 * horizontalMargin2, 200);
             tf.DrawString(paragraph1, font, XBrushes.Black, rect, XStringFormats.TopLeft);
-            startPosition += requiredWidth + 2 * margin;
+            startPosition += requiredHeight + 2 * margin;
 
             // Start a new page?
             if (startPosition > page.Height - 50)
@@ -1463,10 +1463,10 @@ namespace RackLog.Utility.Helpers
             // If Comments is null, the width is measured for null while an empty string is drawn.
             textWidth = textMeter.CalculateWidth(qualityCheck.Comments);
             textLines = (int)(textWidth / (page.Width - 2 * horizontalMargin2)) + 1;
-            requiredWidth = textLines * fontHeight + (textLines - 1) * margin;
+            requiredHeight = textLines * fontHeight + (textLines - 1) * margin;
             rect = new XRect(horizontalMargin2, startPosition, page.Width - 2 * horizontalMargin2, 200);
             tf.DrawString(qualityCheck.Comments ?? "", font, XBrushes.Black, rect, XStringFormats.TopLeft);
-            startPosition += requiredWidth + 2 * margin;
+            startPosition += requiredHeight + 2 * margin;
 
             // Start a new page?
             if (startPosition > page.Height - 50)
@@ -1696,10 +1696,10 @@ namespace RackLog.Utility.Helpers
         {
             double startPosition = 50;
             int index = 0;
-            // rowHeight here is the gap between status lines. rowHeight1 holds the measured text
+            // rowHeight here is the gap between status lines. textWidth holds the measured text
             // width used for the underline.
             double rowHeight = 10;
-            double rowHeight1 = 0;
+            double textWidth = 0;
             double horizontalMargin = 50;
             double startLeftPosition = 0;
             double startTopPosition = 40;
@@ -1730,13 +1730,13 @@ namespace RackLog.Utility.Helpers
             gfx.DrawString(header1, protocol.Status == header1 ? boldFont : font, XBrushes.Black, rect, XStringFormats.Center);
             if (protocol.Status == header1)
             {
-                rowHeight1 = textMeter.CalculateWidth(header1);
+                textWidth = textMeter.CalculateWidth(header1);
 
                 // The underline is centred the same way as the centred text: margin plus half the
                 // leftover width. It relies on the text meter measuring the same font the text is
                 // drawn in.
-                startLeftPosition = horizontalMargin + ((page.Width - 2 * horizontalMargin - rowHeight1) / 2);
-                gfx.DrawLine(XPens.Black, startLeftPosition, startPosition + fontHeight + 2, startLeftPosition + rowHeight1, startPosition + fontHeight + 2);
+                startLeftPosition = horizontalMargin + ((page.Width - 2 * horizontalMargin - textWidth) / 2);
+                gfx.DrawLine(XPens.Black, startLeftPosition, startPosition + fontHeight + 2, startLeftPosition + textWidth, startPosition + fontHeight + 2);
             }
 
             index++;
@@ -1746,10 +1746,10 @@ namespace RackLog.Utility.Helpers
             gfx.DrawString(header1, protocol.Status == header1 ? boldFont : font, XBrushes.Black, rect, XStringFormats.Center);
             if (protocol.Status == header1)
             {
-                rowHeight1 = textMeter.CalculateWidth(header1);
+                textWidth = textMeter.CalculateWidth(header1);
 
-                startLeftPosition = horizontalMargin + ((page.Width - 2 * horizontalMargin - rowHeight1) / 2);
-                gfx.DrawLine(XPens.Black, startLeftPosition, startPosition + fontHeight + 2, startLeftPosition + rowHeight1, startPosition + fontHeight + 2);
+                startLeftPosition = horizontalMargin + ((page.Width - 2 * horizontalMargin - textWidth) / 2);
+                gfx.DrawLine(XPens.Black, startLeftPosition, startPosition + fontHeight + 2, startLeftPosition + textWidth, startPosition + fontHeight + 2);
             }
 
             index++;
@@ -1759,10 +1759,10 @@ namespace RackLog.Utility.Helpers
             gfx.DrawString(header1, protocol.Status == header1 ? boldFont : font, XBrushes.Black, rect, XStringFormats.Center);
             if (protocol.Status == header1)
             {
-                rowHeight1 = textMeter.CalculateWidth(header1);
+                textWidth = textMeter.CalculateWidth(header1);
 
-                startLeftPosition = horizontalMargin + ((page.Width - 2 * horizontalMargin - rowHeight1) / 2);
-                gfx.DrawLine(XPens.Black, startLeftPosition, startPosition + fontHeight + 2, startLeftPosition + rowHeight1, startPosition + fontHeight + 2);
+                startLeftPosition = horizontalMargin + ((page.Width - 2 * horizontalMargin - textWidth) / 2);
+                gfx.DrawLine(XPens.Black, startLeftPosition, startPosition + fontHeight + 2, startLeftPosition + textWidth, startPosition + fontHeight + 2);
             }
 
             // A free-text status is always bold and underlined, and adds one more line to the box.
@@ -1772,10 +1772,10 @@ namespace RackLog.Utility.Helpers
                 startPosition += fontHeight + rowHeight;
                 rect = new XRect(0, startPosition, page.Width, fontHeight);
                 gfx.DrawString(protocol.OtherStatus, boldFont, XBrushes.Black, rect, XStringFormats.Center);
-                rowHeight1 = textMeter.CalculateWidth(protocol.OtherStatus);
+                textWidth = textMeter.CalculateWidth(protocol.OtherStatus);
 
-                startLeftPosition = horizontalMargin + ((page.Width - 2 * horizontalMargin - rowHeight1) / 2);
-                gfx.DrawLine(XPens.Black, startLeftPosition, startPosition + fontHeight + 2, startLeftPosition + rowHeight1, startPosition + fontHeight + 2);
+                startLeftPosition = horizontalMargin + ((page.Width - 2 * horizontalMargin - textWidth) / 2);
+                gfx.DrawLine(XPens.Black, startLeftPosition, startPosition + fontHeight + 2, startLeftPosition + textWidth, startPosition + fontHeight + 2);
 
             }
 

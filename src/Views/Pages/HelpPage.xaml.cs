@@ -19,10 +19,10 @@ namespace RackLog.Views.Pages
 
             lblVersion.Text = string.Format("Version {0}", AppInfo.VersionString);
 
-            // Help text is read from the bundled file on every page construction; the variable
-            // name aside, this is the help content shown below the version.
-            var surveyText = JsonData.JsonDataHelper.GetJsonData("Help.txt");
-            lblHelp.Text = surveyText;
+            // Help text is read from the bundled file on every page construction and shown below
+            // the version.
+            var helpText = JsonData.JsonDataHelper.GetJsonData("Help.txt");
+            lblHelp.Text = helpText;
         }
 	}
 }
