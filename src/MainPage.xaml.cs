@@ -49,18 +49,14 @@ namespace RackLog
             double fontsize = 36;
             XFont font = new XFont("Times New Roman", fontsize, XFontStyle.BoldItalic);
             double Y = page.Height / 2;
-            int YPosition = 0;
-            double ySpace = 10;
             // The text band starts at half the page height and is one font size tall; each line
             // moves down by fontsize.
             XRect rect = new XRect(0, Y, page.Width, fontsize);
             gfx.DrawString("Hello, World! ", font, XBrushes.Black, rect, XStringFormats.Center);
-            YPosition++;
             Y = Y + fontsize;
             rect = new XRect(0, Y , page.Width, fontsize);
             // Drawn on one line at 36 points, this text runs past the right page edge.
             gfx.DrawString("This is some long text that will not auto-wrap when the edge of the page is reached", font, XBrushes.Black, rect, XStringFormats.TopLeft);
-            YPosition++;
             Y = Y + fontsize;
             var strm = new MemoryStream(bytes);
             XImage img = XImage.FromStream(() => strm);
@@ -92,7 +88,7 @@ namespace RackLog
 
                    // The cached copy and the share title use names separate from the one given to
                    // the save service.
-                   string sFilename = $"{"singleNew"}.pdf";
+                   string sFilename = "singleNew.pdf";
                    string sFilePath = Path.Combine(FileSystem.CacheDirectory, sFilename);
                    File.WriteAllBytes(sFilePath, pdfCoreObject);
 

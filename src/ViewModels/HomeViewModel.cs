@@ -20,8 +20,7 @@ namespace RackLog.ViewModels
 		{
 			RackLogWebLink = "https://vendor.example/";
 			RackText = "Renvalix Track: optisches Messsystem  für einstellbare Behälter." +
-""+ "DIE Alternative zu unhandlichen Messarmen. Handlich, mobil und in wenigen Minuten für die Messung eingerichtet." +
-""+ "";
+				"DIE Alternative zu unhandlichen Messarmen. Handlich, mobil und in wenigen Minuten für die Messung eingerichtet.";
 			IsHomeSelected = true;
 			SteelCommand = new Command(OnSteelTapped);
 			CheckCommand = new Command(OnCheckTapped);

@@ -29,7 +29,7 @@ namespace RackLog.Services.Database
         {
             // Create lets the file be made on first launch, and the final true stores DateTime
             // values as ticks.
-            return new SQLiteAsyncConnection(Config.DatabasePath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.SharedCache, true);
+            return new SQLiteAsyncConnection(Config.DatabasePath, Config.Flags, true);
         });
 
         /// <summary>

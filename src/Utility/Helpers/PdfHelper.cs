@@ -1695,7 +1695,6 @@ namespace RackLog.Utility.Helpers
         private static double DrawTitleBox(XGraphics gfx, User user, SteelDetail steel, SteelProtocol protocol, PdfPage page, double fontHeight, XFont boldFont, XFont font)
         {
             double startPosition = 50;
-            int index = 0;
             // rowHeight here is the gap between status lines. textWidth holds the measured text
             // width used for the underline.
             double rowHeight = 10;
@@ -1720,8 +1719,6 @@ namespace RackLog.Utility.Helpers
 
             XRect rect = new XRect(0, startPosition, page.Width, fontHeight);
             gfx.DrawString($"ABNAHMEPROTOKOLL für {steel.ComponentName}", boldFont, XBrushes.Black, rect, XStringFormats.Center);
-            index++;
-            index++;
             startPosition += fontHeight + 2 * rowHeight;
 
             rect = new XRect(0, startPosition, page.Width, fontHeight);
@@ -1739,7 +1736,6 @@ namespace RackLog.Utility.Helpers
                 gfx.DrawLine(XPens.Black, startLeftPosition, startPosition + fontHeight + 2, startLeftPosition + textWidth, startPosition + fontHeight + 2);
             }
 
-            index++;
             startPosition += fontHeight + rowHeight;
             header1 = "Änderungsschleife";
             rect = new XRect(0, startPosition, page.Width, fontHeight);
@@ -1752,7 +1748,6 @@ namespace RackLog.Utility.Helpers
                 gfx.DrawLine(XPens.Black, startLeftPosition, startPosition + fontHeight + 2, startLeftPosition + textWidth, startPosition + fontHeight + 2);
             }
 
-            index++;
             startPosition += fontHeight + rowHeight;
             header1 = "Serienabnahme";
             rect = new XRect(0, startPosition, page.Width, fontHeight);
@@ -1768,7 +1763,6 @@ namespace RackLog.Utility.Helpers
             // A free-text status is always bold and underlined, and adds one more line to the box.
             if (!string.IsNullOrWhiteSpace(protocol.OtherStatus))
             {
-                index++;
                 startPosition += fontHeight + rowHeight;
                 rect = new XRect(0, startPosition, page.Width, fontHeight);
                 gfx.DrawString(protocol.OtherStatus, boldFont, XBrushes.Black, rect, XStringFormats.Center);
@@ -1779,14 +1773,13 @@ namespace RackLog.Utility.Helpers
 
             }
 
-            index++;
             startPosition += fontHeight;
 
             //Draw boundary
-            gfx.DrawLine(XPens.Black, 50, startPosition + rowHeight, page.Width - 50, startPosition + rowHeight);
-            gfx.DrawLine(XPens.Black, 50, startTopPosition, page.Width - 50, startTopPosition);
-            gfx.DrawLine(XPens.Black, 50, startTopPosition, 50, startPosition + rowHeight);
-            gfx.DrawLine(XPens.Black, page.Width - 50, startTopPosition, page.Width - 50, startPosition + rowHeight);
+            gfx.DrawLine(XPens.Black, horizontalMargin, startPosition + rowHeight, page.Width - horizontalMargin, startPosition + rowHeight);
+            gfx.DrawLine(XPens.Black, horizontalMargin, startTopPosition, page.Width - horizontalMargin, startTopPosition);
+            gfx.DrawLine(XPens.Black, horizontalMargin, startTopPosition, horizontalMargin, startPosition + rowHeight);
+            gfx.DrawLine(XPens.Black, page.Width - horizontalMargin, startTopPosition, page.Width - horizontalMargin, startPosition + rowHeight);
 
             // Callers start their content 30 below the last status line, which is 20 below the
             // box.
